@@ -81,7 +81,7 @@ public class Fader : MonoBehaviour {
 		}
 	}
 	
-	public void Fade(float sa, float ea, float dur, FadeMode fm, SAEB saeb, float delay = 0) {
+	public void Fade(float sa, float ea, float dur, FadeMode fm = FadeMode.FM_LINEAR, SAEB saeb = SAEB.SAEB_STOP, float delay = 0) {
 		// Setup runs lazily because Fade can be called before Awake, such as on an inactive
 		// object.
 		if(!setup){

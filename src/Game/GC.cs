@@ -484,7 +484,7 @@ public class GC : MonoBehaviour {
 
     /// <summary>
     /// Runs as a coroutine. Start-up order: screen size and aspect, then the transparent sprite
-    /// pass, camera origin, making objects persist across scenes, NUMLEVELS, file manager, params,
+    /// pass, camera origin, making objects persist across scenes, file manager, params, NUMLEVELS,
     /// save, then volumes. LoadGame depends on NUMLEVELS and MAPIMGAVAIL being set first.
     /// </summary>
     IEnumerator Start () {
@@ -527,16 +527,14 @@ public class GC : MonoBehaviour {
         DontDestroyOnLoad(goDimLoc);
         DontDestroyOnLoad(goDimGame);
 
-        // NUMCHAPTERS and LEVELSPERCHAPTER are the inspector values at this point, because
-        // LoadGameParams runs afterwards; a params file that changes them does not change
-        // NUMLEVELS.
-        CONSTS.NUMLEVELS = NUMCHAPTERS * LEVELSPERCHAPTER;
-
         // load doc from appdata
         fileManager.initialize ();
 
         // load game params
         LoadGameParams();
+
+        // NUMLEVELS comes from the chapter counts the params file gives.
+        CONSTS.NUMLEVELS = NUMCHAPTERS * LEVELSPERCHAPTER;
 
         #region FILE_LOADING_WRITING
 

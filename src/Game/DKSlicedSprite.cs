@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace Game {
+	public class DKSlicedSprite : MonoBehaviour {
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Game {
+	public class GameIntro : MonoBehaviour {
+		public void Skip() {
+			GC.Instance.LoadScene("Map");
+		}
+	}
+}

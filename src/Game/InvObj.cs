@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace Game {
+	public class InvObj : MonoBehaviour {
+		public Transform APCI;
+	}
+}
