@@ -37,7 +37,7 @@ public static class Scenes {
 
 	// GC's object is kept (GC.Awake), and with it what GC still uses after a scene load: the sound
 	// controllers and the main menu canvas. The cameras, anchors and dims are roots that GC keeps.
-	static void Boot() {
+	public static void Boot() {
 		GameObject gcgo = new GameObject("GC");
 		GC gc = gcgo.AddComponent<GC>();
 		gc.camMain = Cam("Main Camera");

@@ -882,6 +882,15 @@ public class GC : MonoBehaviour {
     }
 
     private void InitMSParams() {
+        // action and subject are set by the caller before BuildRedirectorURL
+        MSParams["action"] = "";
+        MSParams["subject"] = "";
+        MSParams["game"] = Application.identifier;
+        MSParams["lang"] = MSLangCode[LocalizationManager.CurrentLanguageCode];
+        MSParams["partner"] = androidisgoogle ? "google" : "amazon";
+        MSParams["pf"] = Application.platform.ToString();
+        MSParams["udid"] = SystemInfo.deviceUniqueIdentifier;
+        MSParams["version"] = Application.version;
     }
 
     /// <summary>

@@ -4,6 +4,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace UnityEngine {
 	public static class Time {
@@ -48,9 +50,22 @@ namespace UnityEngine {
 		Portuguese, Russian, Spanish, Swedish, Thai, Vietnamese, ChineseSimplified, ChineseTraditional
 	}
 
+	public enum RuntimePlatform { LinuxPlayer }
+
+	// The player settings of this build.
 	public static class Application {
 		public static int targetFrameRate;
 		public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Program");
+		public static string identifier = "com.example.program";
+		public static string version = "1.0";
+		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+	}
+
+	public static class SystemInfo {
+		// a hash of the machine's name
+		public static string deviceUniqueIdentifier {
+			get { return Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName))).ToLowerInvariant(); }
+		}
 	}
 
 	public static class Debug {
