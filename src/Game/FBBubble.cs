@@ -75,12 +75,38 @@ namespace Game {
 		}
 
 		public void Hide() {
+			// Update's phase 10 calls CB_OnHide once the fade out ends.
+			tmptFBLoginFail.gameObject.SetActive(false);
+			rBusy.gameObject.SetActive(false);
+			fader.FadeOut(fadedur, Fader.FadeMode.FM_LINEAR, SAEB.SAEB_STOP);
+			phase = 10;
 		}
 		
 		public void OnClickBtnFB() {
+			// The busy spinner turns while the sign-in service answers.
+			tmptFBLoginFail.gameObject.SetActive(false);
+			goBtnFBLogin.gameObject.SetActive(false);
+			rBusy.gameObject.SetActive(true);
+			FBLogin.LogIn(OnFBLogin);
+		}
+
+		void OnFBLogin(bool success) {
+			rBusy.gameObject.SetActive(false);
+			if (success) {
+				Hide();
+			} else {
+				tmptText.gameObject.SetActive(false);
+				tmptFBLoginFail.gameObject.SetActive(true);
+				goBtnFBLogin.gameObject.SetActive(true);
+			}
 		}
 		
 		public void OnFBCancelLogin() {
+			// back to the prompt
+			tmptFBLoginFail.gameObject.SetActive(false);
+			rBusy.gameObject.SetActive(false);
+			tmptText.gameObject.SetActive(true);
+			goBtnFBLogin.gameObject.SetActive(true);
 		}
 		
 		public void OnClickBtnClose() {
