@@ -9,7 +9,6 @@ namespace FluffyUnderware.Curvy.Controllers {
 		public bool IsPlaying { get; private set; }
 
 		public void Prepare() {
-			IsPlaying = false;
 		}
 
 		public void Play() {

@@ -185,6 +185,16 @@ public class ScreenTests {
 		Vector3 w = gc.UpdateMPosW();
 		Assert.Equal(1024f, w.x, 1f);
 		Assert.Equal(288f, w.y, 0.5f);
+		// the button flags are edges of one frame
+		Input.SetMouseButton(0, true);
+		Booted.Frames(1);
+		Assert.True(gc.lmbpressed && gc.lmbisdown);
+		Booted.Frames(1);
+		Assert.False(gc.lmbpressed);
+		Input.SetMouseButton(0, false);
+		Booted.Frames(1);
+		Assert.True(gc.lmbreleased && !gc.lmbisdown);
+		Assert.Equal(1024f, GC.mposw.x, 1f);
 
 		GameObject room = new GameObject("Room");
 		room.transform.position = new Vector3(300, -40);

@@ -133,10 +133,6 @@ namespace UnityEngine {
 		public T GetComponent<T>() {
 			return gameObject.GetComponent<T>();
 		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive) {
-			return gameObject.GetComponentsInChildren<T>(includeInactive);
-		}
 	}
 
 	public class Behaviour : Component {

@@ -21,10 +21,6 @@ namespace UnityEngine {
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) {
 			return a + (b - a) * Mathf.Clamp01(t);
 		}
-
-		public override string ToString() {
-			return string.Format("({0:F2}, {1:F2}, {2:F2})", x, y, z);
-		}
 	}
 
 	public struct Vector2 {
@@ -39,7 +35,6 @@ namespace UnityEngine {
 	public struct Color {
 		public float r, g, b, a;
 		public static readonly Color white = new Color(1, 1, 1, 1);
-		public static readonly Color black = new Color(0, 0, 0, 1);
 
 		public Color(float r, float g, float b, float a = 1) {
 			this.r = r;

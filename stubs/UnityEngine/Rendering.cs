@@ -136,7 +136,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
+	public enum ParticleSystemStopBehavior { StopEmitting }
 
 	public class ParticleSystem : Component {
 		Color startcolor = Color.white;
