@@ -26,20 +26,18 @@ namespace UnityEngine {
 	public static class Input {
 		public static Vector3 mousePosition;
 		static bool[] held = new bool[3], washeld = new bool[3];
-		static HashSet<KeyCode> keysdown = new HashSet<KeyCode>();
 
 		// set by the host for the coming frame
 		public static void SetMouseButton(int button, bool down) { held[button] = down; }
-		public static void PressKey(KeyCode key) { keysdown.Add(key); }
 
 		public static bool GetMouseButton(int button) { return held[button]; }
 		public static bool GetMouseButtonDown(int button) { return held[button] && !washeld[button]; }
 		public static bool GetMouseButtonUp(int button) { return !held[button] && washeld[button]; }
-		public static bool GetKeyDown(KeyCode key) { return keysdown.Contains(key); }
+		// this host has no keyboard
+		public static bool GetKeyDown(KeyCode key) { return false; }
 
 		internal static void EndFrame() {
 			held.CopyTo(washeld, 0);
-			keysdown.Clear();
 		}
 	}
 
