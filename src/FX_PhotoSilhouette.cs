@@ -69,6 +69,9 @@ public class FX_PhotoSilhouette : MonoBehaviour{
 		psTrailTop.Play();
 		psTrailRight.Play();
 		psTrailBottom.Play();
+		// a new run counts all four trails again
+		leftdone = topdone = rightdone = bottomdone = false;
+		trailsleft = 4;
 		phase = 0;
 	}
 }

@@ -47,7 +47,9 @@ public class Fader : MonoBehaviour {
 			if (time >= duration) {
 				SetAlphas(eAlpha);
 				if (saeb == SAEB.SAEB_DISABLE) {
-					GetComponent<Renderer>().enabled = false;
+					for (int i = 0; i < numobjs; ++i) {
+						objs[i].GetComponent<Renderer>().enabled = false;
+					}
 					fading = false;
 					phase = -1;
 				} else if (saeb == SAEB.SAEB_DEACTIVATE) {

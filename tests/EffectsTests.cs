@@ -98,6 +98,16 @@ public class EffectsTests {
 		Assert.Equal(1f, pingpong.GetColor(0).a);
 		Assert.True(pingpong.fading);
 		Assert.False(stay.fading);
+
+		// a fader of other objects disables their renderers
+		GameObject sprite = Scenes.Sprite(new GameObject("Sprite"), "s").gameObject;
+		Fader other = new GameObject("Fader").AddComponent<Fader>();
+		other.objs = new[] { sprite };
+		other.SetupArrays();
+		other.FadeOut(0.125f, Fader.FadeMode.FM_LINEAR, SAEB.SAEB_DISABLE);
+		Booted.Frames(8, 1f / 64);
+		Assert.False(sprite.GetComponent<Renderer>().enabled);
+		Assert.False(other.fading);
 	}
 
 	[Fact]
@@ -125,6 +135,10 @@ public class EffectsTests {
 			Assert.Equal(corners[(i + 1) % 4].y, m[i].transform.localPosition.y);
 			Assert.False(ps[i].isEmitting || m[i].moving);
 		}
+		// a second run stops its trails too
+		fx.Go();
+		Booted.Frames(32);
+		for (int i = 0; i < 4; i++) Assert.False(ps[i].isEmitting || m[i].moving);
 	}
 
 	[Fact]

@@ -1796,7 +1796,7 @@ public	bool CheckLevelState() {
     private SpriteMask FindSpriteMaskInParents(Transform t) {
         SpriteMask sm = null;
         // walk until root
-        while(t.parent != null) {
+        while(t != null) {
             sm = t.GetComponent<SpriteMask>();
             if(sm != null)
                 break;
@@ -2019,6 +2019,7 @@ public	bool CheckLevelState() {
             gamepaused = true;
             if(mus != null) mus.PauseAll(true);
             if(amb != null) amb.PauseAll(true);
+            if(aswl != null) aswl.PauseAll(true);
             if(sfx != null) sfx.PauseAll(true);
 
             // full pause everything
@@ -2032,6 +2033,7 @@ public	bool CheckLevelState() {
             // resume sounds
             if(mus != null) mus.PauseAll(false);
             if(amb != null) amb.PauseAll(false);
+            if(aswl != null) aswl.PauseAll(false);
             if(sfx != null) sfx.PauseAll(false);
 
             // no longer gamepaused
