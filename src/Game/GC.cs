@@ -492,9 +492,7 @@ public class GC : MonoBehaviour {
         Track_app_opened ();
 
         // destroy screen log
-        GameObject go = tmptDebugMsgs.gameObject;
-        Destroy(go);
-        go = null;
+        Destroy(tmptDebugMsgs.gameObject);
         tmptDebugMsgs = null;
 
         // screen w, h
@@ -505,7 +503,7 @@ public class GC : MonoBehaviour {
         CheckForTransparentSpriteRenderersInCurrentScene();
 
         // aspect
-        deviceaspect = (float)curscrw / (float)curscrh;
+        deviceaspect = (float)curscrw / curscrh;
 
         // cam
         CAMORG = camMain.transform.localPosition;
@@ -547,9 +545,9 @@ public class GC : MonoBehaviour {
         curchapter = GetChapter (curlevel);
 
         // volumes
-        SetMixerGroupVolume ("musvol", (float) musvolume);
-        SetMixerGroupVolume ("ambvol", (float) ambvolume);
-        SetMixerGroupVolume ("sfxvol", (float) sfxvolume);
+        SetMixerGroupVolume ("musvol", musvolume);
+        SetMixerGroupVolume ("ambvol", ambvolume);
+        SetMixerGroupVolume ("sfxvol", sfxvolume);
 
 
         // The purchaser object is destroyed and a frame is yielded before the menu init, so
@@ -573,14 +571,10 @@ public class GC : MonoBehaviour {
     /// </summary>
     public void SetupScreenStartScreen() {
         // cam main pos
-        Transform camTransform = camMain.transform;
-        float x_0 = 0,
-              y_0 = 0;
-        Vector3 tmpCamPos = camMain.transform.position;
-        Vector3 camPos = new Vector3 (x_0, y_0, tmpCamPos.z);
+        Vector3 camPos = new Vector3 (0, 0, camMain.transform.position.z);
 
         camUI.transform.position = camPos;
-        camTransform.position = camPos;
+        camMain.transform.position = camPos;
 
         // r-factors
         float wfactor = 1f,
@@ -701,21 +695,16 @@ public class GC : MonoBehaviour {
     /// </summary>
     public void SetupScreenLevel() {
         // cam main pos
-        Transform camTransform = camMain.transform;
-        float x_0 = 0,
-            y_0 = 0;
-        Vector3 tmpCamPos = camMain.transform.position;
-        Vector3 camPos = new Vector3 (x_0, y_0, tmpCamPos.z);
+        Vector3 camPos = new Vector3 (0, 0, camMain.transform.position.z);
 
         camUI.transform.position = camPos;
-        camTransform.position = camPos;
+        camMain.transform.position = camPos;
 
         // horvert or other
         bool askothers = false;
 
         // horizontal
-        Horizontal = (System.Math.Abs (deviceaspect - MINASPECT) < System.Math.Abs (deviceaspect - MAXASPECT))
-            ? true : false;
+        Horizontal = System.Math.Abs (deviceaspect - MINASPECT) < System.Math.Abs (deviceaspect - MAXASPECT);
 
         // r-factors
         float wfactor = 1,
@@ -1716,8 +1705,7 @@ public	bool CheckLevelState() {
             try {
                 foreach (SpriteRenderer sr in components) {
                     src = sr;
-                    Sprite spr = src.sprite;
-                    if (spr == null) {
+                    if (src.sprite == null) {
                         sr.gameObject.AddComponent<SRUpdaterForExtAlpha> ();
                     } else {
                         SetExtAlphaMPBOnSR (src);
