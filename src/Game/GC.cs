@@ -110,7 +110,7 @@ public class GC : MonoBehaviour {
     /// </summary>
     private const float MAXASPECT = 1.7777778f;
     private const float MINASPECT = 1.3333334f;
-    private const float ASPECTTOLERANCE = 0.01f;
+    private const float RESUMEDT = 0.01f;
 
     // static
 
@@ -2029,7 +2029,7 @@ public	bool CheckLevelState() {
 
             // unfreeze everything
             // delayed dt
-            dt = ASPECTTOLERANCE;
+            dt = RESUMEDT;
         }
     }
 }
