@@ -310,7 +310,7 @@ public class Fader : MonoBehaviour {
 							SpriteRenderer sr = GetSR(objs[i]);
 							if(sr != null){
 								FCMODEs[i] = FCMODE.FCMODE_SPRITERENDERER;
-								SRs[i] = GetSR(objs[i]);
+								SRs[i] = sr;
 								curColors[i] = GetColor(i);
 							}
 						}

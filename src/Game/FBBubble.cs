@@ -57,7 +57,7 @@ namespace Game {
 			tmptFBLoginFail.gameObject.SetActive(false);
 			rBusy.gameObject.SetActive(false);
 			tmptText.gameObject.SetActive(true);
-			goBtnFBLogin.gameObject.SetActive(true);
+			goBtnFBLogin.SetActive(true);
 			
 			List<GameObject> goList = new List<GameObject>();
 			goList.Add(goBubbleBG);
@@ -85,7 +85,7 @@ namespace Game {
 		public void OnClickBtnFB() {
 			// The busy spinner turns while the sign-in service answers.
 			tmptFBLoginFail.gameObject.SetActive(false);
-			goBtnFBLogin.gameObject.SetActive(false);
+			goBtnFBLogin.SetActive(false);
 			rBusy.gameObject.SetActive(true);
 			FBLogin.LogIn(OnFBLogin);
 		}
@@ -97,7 +97,7 @@ namespace Game {
 			} else {
 				tmptText.gameObject.SetActive(false);
 				tmptFBLoginFail.gameObject.SetActive(true);
-				goBtnFBLogin.gameObject.SetActive(true);
+				goBtnFBLogin.SetActive(true);
 			}
 		}
 		
@@ -106,7 +106,7 @@ namespace Game {
 			tmptFBLoginFail.gameObject.SetActive(false);
 			rBusy.gameObject.SetActive(false);
 			tmptText.gameObject.SetActive(true);
-			goBtnFBLogin.gameObject.SetActive(true);
+			goBtnFBLogin.SetActive(true);
 		}
 		
 		public void OnClickBtnClose() {
