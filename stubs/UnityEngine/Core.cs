@@ -69,7 +69,6 @@ namespace UnityEngine {
 			transform = AddComponent<Transform>();
 		}
 
-		public GameObject gameObject { get { return this; } }
 
 		public bool activeSelf { get { return active; } }
 
